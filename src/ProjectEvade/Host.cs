@@ -80,7 +80,7 @@ public static class Host
 		return Engine.objects.FirstOrDefault(o => o.name == name);
 	}
 
-	static string State()
+	public static string State()
 	{
 		GameObject player = GameObject.FindWithTag("Player");
 		string hud = Named("HUD")?.GetComponent<Text>().text?.Replace("\n", " ");
