@@ -42,7 +42,6 @@ public static class Host
 		string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		string word = words.FirstOrDefault();
 		int frames = words.Length > 1 ? int.Parse(words[1]) : 1;
-		MonoBehaviour target = Engine.objects.SelectMany(o => o.GetComponents<MonoBehaviour>()).FirstOrDefault(b => Button(b, word) != null);
 		if (word == "wait" || keys.Contains(word))
 		{
 			for (int i = 0; i < frames; i++)
@@ -60,19 +59,24 @@ public static class Host
 				Console.WriteLine($"{o.name} {o.tag} {o.transform.position} {o.transform.forward} {o.GetComponent<Renderer>()?.sharedMaterial?.name}");
 			}
 		}
-		else if (target != null)
-		{
-			Engine.Frame(FrameTime, () => Button(target, word).Invoke(target, null));
-		}
 		else if (word != null)
 		{
-			Console.WriteLine("unknown command: " + word);
+			Button(word);
 		}
 	}
 
-	static MethodInfo Button(MonoBehaviour behaviour, string word)
+	static void Button(string word)
 	{
-		return word == null ? null : behaviour.GetType().GetMethod(word, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+		foreach (MonoBehaviour behaviour in Engine.objects.SelectMany(o => o.GetComponents<MonoBehaviour>()))
+		{
+			MethodInfo method = behaviour.GetType().GetMethod(word, BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+			if (method != null)
+			{
+				Engine.Frame(FrameTime, () => method.Invoke(behaviour, null));
+				return;
+			}
+		}
+		Console.WriteLine("unknown command: " + word);
 	}
 
 	public static GameObject Named(string name)
