@@ -108,7 +108,7 @@ public static class Host
 		PlayerLogic logic = player.AddComponent<PlayerLogic>();
 		foreach (FieldInfo clip in typeof(PlayerLogic).GetFields().Where(f => f.FieldType == typeof(AudioClip)))
 		{
-			clip.SetValue(logic, new AudioClip { name = clip.Name });
+			clip.SetValue(logic, new AudioClip { name = clip.Name, length = 10 });
 		}
 		Make("ShowOnDeath", "ShowOnDeath");
 		Make("ShowOnPause", "ShowOnPause");

@@ -244,6 +244,10 @@ namespace UnityEngine
 				}
 			}
 			Triggers();
+			if (!AudioListener.pause)
+			{
+				Array.ForEach(Active<Audio.AudioSource>(), s => s.Advance(seconds));
+			}
 			objects.RemoveAll(o => doomed.Any(d => o.transform.IsChildOf(d.transform)));
 			doomed.Clear();
 			if (SceneManagement.SceneManager.next != null)
@@ -305,14 +309,43 @@ namespace UnityEngine.Audio
 {
 	public class AudioClip : Object
 	{
+		public float length;
 	}
 
 	public class AudioSource : Component
 	{
 		public bool loop;
+		public AudioClip clip;
+		bool playing;
+		float time;
 
 		public void PlayOneShot(AudioClip clip, float volumeScale) => Speaker(clip.name);
-		public void Stop() => Speaker("stop");
+
+		public void Play()
+		{
+			playing = true;
+			time = 0;
+			Speaker(clip.name);
+		}
+
+		public void Stop()
+		{
+			playing = false;
+			Speaker("stop");
+		}
+
+		internal void Advance(float seconds)
+		{
+			time += seconds;
+			if (playing && time >= clip.length)
+			{
+				playing = false;
+				if (loop)
+				{
+					Play();
+				}
+			}
+		}
 
 		static void Speaker(string sound)
 		{
