@@ -210,6 +210,8 @@ public class JobTests
 		Touch("Obstacles");
 		Run("escape");
 		Assert.Contains("active: ShowOnDeath XButton cam1 | timeScale 0", Host.State());
+		Run("wait 501");
+		Assert.EndsWith("sound: mmutheme\nsound: mmutheme\n", output.ToString());
 	}
 
 	[Fact]
@@ -247,12 +249,19 @@ public class JobTests
 	public void EscapePausesAndResumesWithTheMusic()
 	{
 		Play();
+		Run("wait 500");
+		Assert.EndsWith("sound: gametheme\nsound: gametheme\n", output.ToString());
 		Run("escape");
 		Assert.Contains("active: ShowOnPause cam1 | timeScale 0", Host.State());
 		Assert.EndsWith("sound: stop\nsound: mmutheme\n", output.ToString());
+		Run("wait 501");
+		Assert.EndsWith("sound: mmutheme\nsound: mmutheme\n", output.ToString());
 		Run("escape");
 		Assert.Contains("active: XButton cam1 | timeScale 1", Host.State());
 		Assert.EndsWith("sound: stop\nsound: gametheme\n", output.ToString());
+		int heard = output.ToString().Length;
+		Run("wait 501");
+		Assert.Contains("sound: gametheme", output.ToString().Substring(heard));
 	}
 
 	[Fact]

@@ -73,7 +73,8 @@ public class PlayerLogic : MonoBehaviour
 		audio = GetComponent<AudioSource>();
 		effects = GetComponent<AudioSource>();
 		audio.loop = true;
-		audio.PlayOneShot(gametheme, 0.5f);
+		audio.clip = gametheme;
+		audio.Play();
 	}
 
 	// Update is called once per frame
@@ -135,7 +136,8 @@ public class PlayerLogic : MonoBehaviour
 		}
 		audio.Stop();
 		audio.loop = true;
-		audio.PlayOneShot(mmutheme, 0.5f);
+		audio.clip = mmutheme;
+		audio.Play();
 	}
 
 	public void ResumeGame()
@@ -150,7 +152,8 @@ public class PlayerLogic : MonoBehaviour
 		}
 		audio.Stop();
 		audio.loop = true;
-		audio.PlayOneShot(gametheme, 0.5f);
+		audio.clip = gametheme;
+		audio.Play();
 	}
 
 	public void oscButton()
@@ -360,7 +363,8 @@ public class PlayerLogic : MonoBehaviour
 					Time.timeScale = 0;
 					DeathMenu.SetActive(true);
 					audio.Stop();
-					audio.PlayOneShot(mmutheme, 0.5f);
+					audio.clip = mmutheme;
+					audio.Play();
 				}
 			}
 		}
