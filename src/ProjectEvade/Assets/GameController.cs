@@ -90,15 +90,15 @@ public class GameController : MonoBehaviour
 		GameObject tempCol = Instantiate(collectible, tile, true);
 		if(rand <= 0.34)
 		{
-			tempCol.gameObject.GetComponent<MeshRenderer>().material = red;
+			tempCol.GetComponent<MeshRenderer>().material = red;
 		}
 		else if(rand <= 0.68)
 		{
-			tempCol.gameObject.GetComponent<MeshRenderer>().material = blu;
+			tempCol.GetComponent<MeshRenderer>().material = blu;
 		}
 		else
 		{
-			tempCol.gameObject.GetComponent<MeshRenderer>().material = ylw;
+			tempCol.GetComponent<MeshRenderer>().material = ylw;
 		}
 
 		rand = Random.Range((colNum*25)+1, (colNum*25)+25);
@@ -118,11 +118,10 @@ public class GameController : MonoBehaviour
 
 	private void SpawnHealing(Transform tile, bool flag)
 	{
-		float rand = Random.value;
 		GameObject tempCol = Instantiate(healing, tile, true);
-		tempCol.gameObject.GetComponent<MeshRenderer>().material = grn;
+		tempCol.GetComponent<MeshRenderer>().material = grn;
 
-		rand = Random.Range(0, 99);
+		float rand = Random.Range(0, 99);
 		float rand2 = Random.Range(-9, 9);
 		tempCol.transform.position = Vector3.forward * (spawn-50);
 		tempCol.transform.Translate(Vector3.forward * rand);
