@@ -84,7 +84,7 @@ public class GameController : MonoBehaviour
 		spawn = spawn + 100;
 	}
 
-	private void SpawnCollectibles(Transform tile, int colNum, bool flag)
+	private void SpawnCollectibles(Transform tile, int colNum, bool onTop)
 	{
 		float rand = Random.value;
 		GameObject tempCol = Instantiate(collectible, tile, true);
@@ -106,7 +106,7 @@ public class GameController : MonoBehaviour
 		tempCol.transform.position = Vector3.forward * (spawn-50);
 		tempCol.transform.Translate(Vector3.forward * rand);
 		tempCol.transform.Translate(Vector3.right * rand2);
-		if(flag == true)
+		if(onTop == true)
 		{
 			tempCol.transform.Translate(0, 9, 0);
 		}
@@ -116,27 +116,27 @@ public class GameController : MonoBehaviour
 		}
 	}
 
-	private void SpawnHealing(Transform tile, bool flag)
+	private void SpawnHealing(Transform tile, bool onTop)
 	{
-		GameObject tempCol = Instantiate(healing, tile, true);
-		tempCol.GetComponent<MeshRenderer>().material = grn;
+		GameObject tempHeal = Instantiate(healing, tile, true);
+		tempHeal.GetComponent<MeshRenderer>().material = grn;
 
 		float rand = Random.Range(0, 99);
 		float rand2 = Random.Range(-9, 9);
-		tempCol.transform.position = Vector3.forward * (spawn-50);
-		tempCol.transform.Translate(Vector3.forward * rand);
-		tempCol.transform.Translate(Vector3.right * rand2);
-		if(flag == true)
+		tempHeal.transform.position = Vector3.forward * (spawn-50);
+		tempHeal.transform.Translate(Vector3.forward * rand);
+		tempHeal.transform.Translate(Vector3.right * rand2);
+		if(onTop == true)
 		{
-			tempCol.transform.Translate(0, 9, 0);
+			tempHeal.transform.Translate(0, 9, 0);
 		}
 		else
 		{
-			tempCol.transform.Translate(0, 1, 0);
+			tempHeal.transform.Translate(0, 1, 0);
 		}
 	}
 
-	private void SpawnObstacles(Transform tile, int obsNum, bool flag)
+	private void SpawnObstacles(Transform tile, int obsNum, bool onTop)
 	{
 		float rand = Random.value;
 		GameObject tempObs;
@@ -193,7 +193,7 @@ public class GameController : MonoBehaviour
 			}
 		}
 
-		if(flag == true)
+		if(onTop == true)
 		{
 			tempObs.transform.Translate(0, -9, 0);
 		}

@@ -26,7 +26,7 @@ public class PlayerLogic : MonoBehaviour
 	private Material blu;
 	private Material grn;
 	private Material ylw;
-	private float colorFlag;
+	private float lastColorTime;
 	private int currColor;
 	private bool Flipped;
 	private bool oscFlag;
@@ -63,7 +63,7 @@ public class PlayerLogic : MonoBehaviour
 		Score = 0;
 		scrThreshold = 50;
 		speed = 20;
-		colorFlag = Time.fixedTime;
+		lastColorTime = Time.fixedTime;
 		Flipped = false;
 		oscFlag = false;
 		hp = 3;
@@ -226,13 +226,13 @@ public class PlayerLogic : MonoBehaviour
 
 	private void PlayerColorControl()
 	{
-		if(Time.fixedTime - colorFlag > 15)
+		if(Time.fixedTime - lastColorTime > 15)
 		{
 			effects.PlayOneShot(clrChange, 0.2f);
-			float temp = Random.value;
+			float rand = Random.value;
 			if(currColor == 0)
 			{
-				if(temp <= 0.5f)
+				if(rand <= 0.5f)
 				{
 					Player.GetComponent<MeshRenderer>().material = blu;
 					currColor = 1;
@@ -245,7 +245,7 @@ public class PlayerLogic : MonoBehaviour
 			}
 			else if(currColor == 1)
 			{
-				if(temp <= 0.5f)
+				if(rand <= 0.5f)
 				{
 					Player.GetComponent<MeshRenderer>().material = red;
 					currColor = 0;
@@ -258,7 +258,7 @@ public class PlayerLogic : MonoBehaviour
 			}
 			else if(currColor == 2)
 			{
-				if(temp <= 0.5f)
+				if(rand <= 0.5f)
 				{
 					Player.GetComponent<MeshRenderer>().material = blu;
 					currColor = 1;
@@ -269,7 +269,7 @@ public class PlayerLogic : MonoBehaviour
 					currColor = 0;
 				}
 			}
-			colorFlag = Time.fixedTime;
+			lastColorTime = Time.fixedTime;
 		}
 	}
 
@@ -293,10 +293,10 @@ public class PlayerLogic : MonoBehaviour
 
 	private void ChangeColorCheat()
 	{
-		float temp = Random.value;
+		float rand = Random.value;
 		if(currColor == 0)
 		{
-			if(temp <= 0.5f)
+			if(rand <= 0.5f)
 			{
 				Player.GetComponent<MeshRenderer>().material = blu;
 				currColor = 1;
@@ -309,7 +309,7 @@ public class PlayerLogic : MonoBehaviour
 		}
 		else if(currColor == 1)
 		{
-			if(temp <= 0.5f)
+			if(rand <= 0.5f)
 			{
 				Player.GetComponent<MeshRenderer>().material = red;
 				currColor = 0;
@@ -322,7 +322,7 @@ public class PlayerLogic : MonoBehaviour
 		}
 		else if(currColor == 2)
 		{
-			if(temp <= 0.5f)
+			if(rand <= 0.5f)
 			{
 				Player.GetComponent<MeshRenderer>().material = blu;
 				currColor = 1;
