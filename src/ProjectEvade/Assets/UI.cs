@@ -4,7 +4,6 @@ using UnityEngine.UI;
 public class UI : MonoBehaviour
 {
 	private Text display;
-	private string text;
 
     // Start is called before the first frame update
     void Start()
@@ -15,7 +14,6 @@ public class UI : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-    	text = "Score:  " + GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerLogic>().GetScore() + "\nHP: " + GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerLogic>().GetHP();
-        display.text = text;
+    	display.text = "Score:  " + GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerLogic>().GetScore() + "\nHP: " + GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerLogic>().GetHP();
     }
 }
