@@ -7,11 +7,11 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests
+public class GameTests
 {
 	readonly StringWriter output = new StringWriter();
 
-	public JobTests()
+	public GameTests()
 	{
 		Console.SetOut(output);
 		Host.Open();
