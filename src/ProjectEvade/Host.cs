@@ -1,4 +1,4 @@
-// The start: it does the Unity player's part and no more. It builds the MainMenu and Gameplay scenes in code,
+// A stand-in for the Unity player, which is not here: it does the player's part and no more. It builds the MainMenu and Gameplay scenes in code,
 // starts in MainMenu and runs frames of 1/50 s from commands typed on standard input, one a line.
 using System;
 using System.Linq;
